@@ -59,7 +59,7 @@ namespace ZDay
                     }
                     // Space and backspace are read by key code. The printable range below starts
                     // above 32, so space is added only here.
-                    if (Input.Check(KeyCode.TCODK_SPACE))
+                    if (Input.Check(KeyCode.Space))
                     {
                         if (Buffer.Length < Max)
                         {
@@ -67,7 +67,7 @@ namespace ZDay
                             Draw();
                         }
                     }
-                    if (Input.Check(KeyCode.TCODK_BACKSPACE))
+                    if (Input.Check(KeyCode.Backspace))
                     {
                         if (Buffer.Length > 0)
                         {
