@@ -49,9 +49,7 @@ namespace ZDay
             // The player's view is refreshed first so that nothing spawns where the player can
             // currently see.
             Game.Player.UpdateFOV();
-            // The upper bound calls HeadCount again on every iteration, so each successful spawn
-            // raises the bound by one as well as the counter.
-            for (int i = HeadCount(); i < Math.Min(HeadCount() + Number, Maximum); i++)
+            for (int i = HeadCount(), Bound = Math.Min(HeadCount() + Number, Maximum); i < Bound; i++)
             {
                 // Coordinates stay off the outer border of the world.
                 int x = Game.Randomizer.GetRandomInt(1, World.Width - 1);
@@ -65,7 +63,7 @@ namespace ZDay
         {
             if (!Enabled) return;
             Game.Player.UpdateFOV();
-            for (int i = HeadCount(CreatureType.Survivor); i < Math.Min(HeadCount(CreatureType.Survivor) + Number, Maximum); i++)
+            for (int i = HeadCount(CreatureType.Survivor), Bound = Math.Min(HeadCount(CreatureType.Survivor) + Number, Maximum); i < Bound; i++)
             {
                 int x = Game.Randomizer.GetRandomInt(1, World.Width - 1);
                 int y = Game.Randomizer.GetRandomInt(1, World.Height - 1);
