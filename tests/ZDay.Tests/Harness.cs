@@ -1,9 +1,8 @@
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
-using System.Threading;
 using libtcodWrapper;
 using Xunit;
-using ZDay;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -85,6 +84,138 @@ namespace ZDay.Tests
     }
 
     /// <summary>
+    /// Reaches Game's protected members, as the screens nested in Game do.
+    /// </summary>
+    internal class GameAccess : Game
+    {
+        public static void StartNewGame()
+        {
+            Initialize();
+        }
+
+        public static void StepWorld()
+        {
+            Step();
+        }
+
+        public static bool Ended
+        {
+            get { return End; }
+            set { End = value; }
+        }
+    }
+
+    public static class Setup
+    {
+        [DllImport("libtcod.so.1")]
+        private static extern int TCOD_console_get_char(IntPtr console, int x, int y);
+
+        /// <summary>
+        /// Empties the static world and puts every setting back, with no keys waiting.
+        /// </summary>
+        public static void Reset()
+        {
+            Keys.Drain();
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            Creature.List.Clear();
+            Creature.DeadList.Clear();
+            Item.List.Clear();
+            Item.DeadList.Clear();
+            Terrain.List.Clear();
+            Debris.List.Clear();
+            Light.List.Clear();
+            ZDay.Console.Buffer.Clear();
+            ZDay.Console.Offset = 0;
+            Time.Seconds = 0;
+            Config.GodMode = false;
+            Config.ImperialMeasurements = false;
+            Director.Enabled = true;
+            World.Visibility = 16;
+            GameAccess.Ended = false;
+            Game.Player = null;
+        }
+
+        /// <summary>
+        /// A new game named bob as the program starts it after the title screen, without the
+        /// random zombies, drawn once as the main loop does before its first key.
+        /// </summary>
+        public static void NewGame()
+        {
+            Reset();
+            Director.Enabled = false;
+            Keys.Press("bob", Keys.Return);
+            GameAccess.StartNewGame();
+            Draw();
+        }
+
+        /// <summary>
+        /// Draws the turn as the main loop does, from a cleared screen.
+        /// </summary>
+        public static void Draw()
+        {
+            new Game.State.Default { ClearBeforeDrawing = true }.Draw();
+        }
+
+        /// <summary>
+        /// An open world of floor, width by height, with the player at (x, y).
+        /// </summary>
+        public static void OpenWorld(int width, int height, int x, int y)
+        {
+            Reset();
+            World.Width = width;
+            World.Height = height;
+            for (int i = 0; i < width; i++)
+            {
+                for (int j = 0; j < height; j++)
+                {
+                    Terrain.Create(i, j, TerrainType.Floor);
+                }
+            }
+            Game.Player = new Creature(x, y, CreatureType.Player);
+            Game.Player.UpdateFOV();
+        }
+
+        /// <summary>
+        /// Moves the player and draws the turn, so the view and field of view follow it.
+        /// </summary>
+        public static void Place(int x, int y)
+        {
+            Game.Player.x = x;
+            Game.Player.y = y;
+            Game.Player.ActionTimer = 0;
+            Draw();
+        }
+
+        /// <summary>
+        /// Presses the keys, then lets the main loop read one turn's input.
+        /// </summary>
+        public static bool Turn(params object[] keys)
+        {
+            Game.Player.ActionTimer = 0;
+            Keys.Press(keys);
+            return new Game.State.Default().HandleInput();
+        }
+
+        public static string LastLine()
+        {
+            return ZDay.Console.Buffer.Peek().Value;
+        }
+
+        /// <summary>
+        /// The text drawn on row y of the side panel, inside its borders.
+        /// </summary>
+        public static string PanelRow(int y)
+        {
+            char[] row = new char[RootConsole.Width - GUI.Window.Width - 2];
+            for (int i = 0; i < row.Length; i++)
+            {
+                row[i] = (char)TCOD_console_get_char(IntPtr.Zero, GUI.Window.Width + 1 + i, y);
+            }
+            return new string(row).Trim();
+        }
+    }
+
+    /// <summary>
     /// Opens the window as the program does: Game.Main shows the title screen, where Escape twice
     /// quits without a game.
     /// </summary>
@@ -93,6 +224,7 @@ namespace ZDay.Tests
         public GameWindow()
         {
             Keys.Start();
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
             Keys.Press(Keys.Escape, Keys.Escape);
             Game.Main();
         }
