@@ -104,8 +104,8 @@ namespace libtcodWrapper
         private static bool IsFullscreen;
         private static RootConsole Instance;
 
-        private Color Foreground = ColorPresets.White;
-        private Color Background = ColorPresets.Black;
+        private Color DefaultForeground = ColorPresets.White;
+        private Color DefaultBackground = ColorPresets.Black;
 
         public static bool Fullscreen
         {
@@ -144,20 +144,20 @@ namespace libtcodWrapper
 
         public Color ForegroundColor
         {
-            get { return Foreground; }
+            get { return DefaultForeground; }
             set
             {
-                Foreground = value;
+                DefaultForeground = value;
                 Native.TCOD_console_set_default_foreground(IntPtr.Zero, value);
             }
         }
 
         public Color BackgroundColor
         {
-            get { return Background; }
+            get { return DefaultBackground; }
             set
             {
-                Background = value;
+                DefaultBackground = value;
                 Native.TCOD_console_set_default_background(IntPtr.Zero, value);
             }
         }
@@ -188,13 +188,13 @@ namespace libtcodWrapper
         public void PrintLine(string text, int x, int y, LineAlignment alignment)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(text);
-            Native.TCOD_console_printn(IntPtr.Zero, x, y, (UIntPtr)bytes.Length, bytes, ref Foreground, IntPtr.Zero, BackgroundFlag.None, alignment);
+            Native.TCOD_console_printn(IntPtr.Zero, x, y, (UIntPtr)bytes.Length, bytes, ref DefaultForeground, IntPtr.Zero, BackgroundFlag.None, alignment);
         }
 
         public void PrintLineRect(string text, int x, int y, int width, int height, Background background, LineAlignment alignment)
         {
             byte[] bytes = Encoding.UTF8.GetBytes(text);
-            Native.TCOD_console_printn_rect(IntPtr.Zero, x, y, width, height, (UIntPtr)bytes.Length, bytes, ref Foreground, ref Background, background.Flag, alignment);
+            Native.TCOD_console_printn_rect(IntPtr.Zero, x, y, width, height, (UIntPtr)bytes.Length, bytes, ref DefaultForeground, ref DefaultBackground, background.Flag, alignment);
         }
 
         /// <summary>
@@ -212,7 +212,7 @@ namespace libtcodWrapper
 
         public void SetCharBackground(int x, int y, Color color)
         {
-            SetCharBackground(x, y, color, libtcodWrapper.Background.Set);
+            SetCharBackground(x, y, color, Background.Set);
         }
 
         public void SetCharBackground(int x, int y, Color color, Background background)
