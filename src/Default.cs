@@ -33,8 +33,6 @@ namespace ZDay
                             {
                                 break; 
                             }
-                            // A move key has already called Game.Step inside HandleInput, so a
-                            // move advances the world twice in one turn.
                             Game.Step();
                             Time.Increment();
 
@@ -125,49 +123,41 @@ namespace ZDay
                             if (Input.Check(Key.East))
                             {
                                 Game.Player.MoveTo(Game.Player.x + 1, Game.Player.y);
-                                Game.Step();
                                 return true;
                             }
                             if (Input.Check(Key.Northeast))
                             {
                                 Game.Player.MoveTo(Game.Player.x + 1, Game.Player.y - 1);
-                                Game.Step();
                                 return true;
                             }
                             if (Input.Check(Key.North))
                             {
                                 Game.Player.MoveTo(Game.Player.x, Game.Player.y - 1);
-                                Game.Step();
                                 return true;
                             }
                             if (Input.Check(Key.Northwest))
                             {
                                 Game.Player.MoveTo(Game.Player.x - 1, Game.Player.y - 1);
-                                Game.Step();
                                 return true;
                             }
                             if (Input.Check(Key.West))
                             {
                                 Game.Player.MoveTo(Game.Player.x - 1, Game.Player.y);
-                                Game.Step();
                                 return true;
                             }
                             if (Input.Check(Key.Southwest))
                             {
                                 Game.Player.MoveTo(Game.Player.x - 1, Game.Player.y + 1);
-                                Game.Step();
                                 return true;
                             }
                             if (Input.Check(Key.South))
                             {
                                 Game.Player.MoveTo(Game.Player.x, Game.Player.y + 1);
-                                Game.Step();
                                 return true;
                             }
                             if (Input.Check(Key.Southeast))
                             {
                                 Game.Player.MoveTo(Game.Player.x + 1, Game.Player.y + 1);
-                                Game.Step();
                                 return true;
                             }
 

@@ -187,13 +187,15 @@ namespace ZDay.Tests
         }
 
         /// <summary>
-        /// Presses the keys, then lets the main loop read one turn's input.
+        /// Presses the keys, then lets the main loop read one turn's input and step the world.
         /// </summary>
         public static bool Turn(params object[] keys)
         {
             Game.Player.ActionTimer = 0;
             Keys.Press(keys);
-            return new Game.State.Default().HandleInput();
+            bool Going = new Game.State.Default().HandleInput();
+            GameAccess.StepWorld();
+            return Going;
         }
 
         public static string LastLine()

@@ -67,13 +67,15 @@ namespace ZDay.Tests
             NewGame();
             Place(30, 30);
             Creature zombie = Creature.At(11, 6);
+            zombie.ActionTimer = 5;
             Keys.Press(Keys.Right, Keys.Escape, Keys.Return);
             new Game.State.Default().Process();
 
             Assert.Equal((31, 30), (Player.x, Player.y));
             Assert.Equal(299, Player.Stamina);
             Assert.Equal(1, Time.Seconds);
-            Assert.True(zombie.ActionTimer > 0);
+            // One turn steps the world once.
+            Assert.Equal(4, zombie.ActionTimer);
         }
 
         [Fact]
