@@ -169,7 +169,7 @@ namespace ZDay
 		
 		public static bool PlaceFree(int x, int y)
 		{
-			if (Creature.At(x, y) == null || (Creature.At(x, y) != null && Creature.At(x, y).Disabled) && (Terrain.At(x, y) != null && !Terrain.At(x, y).Solid) && Item.At(x, y) == null || (Item.At(x, y) != null && Item.At(x, y).Owner == null && (!Item.At(x, y).Solid || Item.At(x, y).Disabled)))
+			if ((Creature.At(x, y) == null || (Creature.At(x, y) != null && Creature.At(x, y).Disabled)) && (Terrain.At(x, y) != null && !Terrain.At(x, y).Solid) && (Item.At(x, y) == null || (Item.At(x, y) != null && Item.At(x, y).Owner == null && (!Item.At(x, y).Solid || Item.At(x, y).Disabled))))
 				return true;
 			return false;
 		}

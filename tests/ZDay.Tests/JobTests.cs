@@ -111,6 +111,10 @@ namespace ZDay.Tests
             Assert.Equal((51, 12), (barrel.x, barrel.y));
             Assert.Equal((50, 12), (Player.x, Player.y));
             Assert.Equal(51, barrel.AttachedLight.x);
+            // A solid item beyond the barrel stops it.
+            new Item(52, 12, ItemType.Crate);
+            Turn(Keys.Right);
+            Assert.Equal((51, 12), (barrel.x, barrel.y));
         }
 
         [Fact]
