@@ -727,7 +727,9 @@ namespace ZDay {
                     if (critter == Game.Player && !Config.NoTarget || critter != Game.Player) {
                         // Keys are path distances, so a second creature at the same distance
                         // throws on Add and is dropped. The first one found at that distance wins.
-                        try { critters.Add(DistanceTo(critter), critter); } catch (ArgumentException) { }
+                        // No path gives 0, so an unreachable creature goes last instead of first.
+                        int Distance = DistanceTo(critter);
+                        try { critters.Add(Distance > 0 ? Distance : int.MaxValue, critter); } catch (ArgumentException) { }
                     }
                 }
             }

@@ -245,6 +245,14 @@ namespace ZDay.Tests
                 Assert.False(World.ImpassableAt(zombie.x, zombie.y));
             }
             Assert.StartsWith("The zombie hits you", LastLine());
+
+            // A zombie in the way keeps the player out of reach, so the survivor is chased.
+            OpenWorld(7, 1, 0, 0);
+            new Creature(1, 0, CreatureType.Zombie);
+            Creature chaser = new Creature(3, 0, CreatureType.Zombie);
+            new Creature(6, 0, CreatureType.Survivor);
+            chaser.BeforeStep();
+            Assert.Equal((6, 0), (chaser.Target.x, chaser.Target.y));
         }
 
         [Theory]
