@@ -476,9 +476,9 @@ namespace ZDay {
                 other.HP -= Damage;
                 Debris.Create(x, y, DebrisType.Blood);
                 if (other != Game.Player) {
-                    // A creature that takes damage turns toward its attacker only when the
-                    // attacker is farther away than its current target.
-                    if (other.DistanceTo(this) > other.DistanceTo(other.Target.x, other.Target.y)) {
+                    // A creature that takes damage turns toward its attacker when the attacker
+                    // is closer than its current target, or that target is reached or unreachable.
+                    if (other.DistanceTo(this) < other.DistanceTo(other.Target.x, other.Target.y) || other.DistanceTo(other.Target.x, other.Target.y) == 0) {
                         other.Target.x = x;
                         other.Target.y = y;
                     }
