@@ -478,7 +478,8 @@ namespace ZDay {
                 if (other != Game.Player) {
                     // A creature that takes damage turns toward its attacker when the attacker
                     // is closer than its current target, or that target is reached or unreachable.
-                    if (other.DistanceTo(this) < other.DistanceTo(other.Target.x, other.Target.y) || other.DistanceTo(other.Target.x, other.Target.y) == 0) {
+                    int AttackerDistance = other.DistanceTo(this), TargetDistance = other.DistanceTo(other.Target.x, other.Target.y);
+                    if (AttackerDistance < TargetDistance || TargetDistance == 0) {
                         other.Target.x = x;
                         other.Target.y = y;
                     }
