@@ -81,10 +81,10 @@ namespace ZDay
                 public override Entity Process()
                 {
                     // Computes the field of view with different arguments just for this target
-                    // scan. Line 725 restores the normal field of view.
+                    // scan. The UpdateFOV call after the scan restores the normal field of view.
                     Game.Player.UpdateFOV(false, true);
-                    Queue<Entity> ZeeZee = new Queue<Entity>();
-                    SortedList<double, Entity> DeeDee = new SortedList<double, Entity>();
+                    Queue<Entity> TargetQueue = new Queue<Entity>();
+                    SortedList<double, Entity> TargetsByDistance = new SortedList<double, Entity>();
                     double DistanceToPlayer;
                     foreach (Creature Creature in Creature.List)
                     {
@@ -94,22 +94,22 @@ namespace ZDay
                             // SortedList does not allow duplicate keys, so equal distances are
                             // nudged apart. Two creatures at 3.0 get keys 3.0 and 3.1, so the
                             // first one found sorts first.
-                            while (DeeDee.ContainsKey(DistanceToPlayer))
+                            while (TargetsByDistance.ContainsKey(DistanceToPlayer))
                             {
                                 DistanceToPlayer += 0.1;
                             }
-                            DeeDee.Add(DistanceToPlayer, Creature);
+                            TargetsByDistance.Add(DistanceToPlayer, Creature);
                         }
                     }
                     Game.Player.UpdateFOV();
 
                     // Values come out in ascending key order, so Targets is sorted nearest first.
-                    foreach (Entity Zombie in DeeDee.Values)
+                    foreach (Entity Target in TargetsByDistance.Values)
                     {
-                        ZeeZee.Enqueue(Zombie);
+                        TargetQueue.Enqueue(Target);
                     }
 
-                    this.Targets = ZeeZee.ToArray();
+                    this.Targets = TargetQueue.ToArray();
 
                     Draw();
                     do { } while (HandleInput());
