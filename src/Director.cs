@@ -78,14 +78,14 @@ namespace ZDay
         }
 
         /// <summary>
-        /// Counts creatures of the given type, not only zombies, despite the variable name.
+        /// Counts creatures of the given type, not only zombies.
         /// </summary>
         public static int HeadCount(CreatureType Type)
         {
-            int AmountOfZombies = 0;
+            int Count = 0;
             foreach (Creature C in Creature.List)
-                if (C.Type == Type) AmountOfZombies++;
-            return AmountOfZombies;
+                if (C.Type == Type) Count++;
+            return Count;
         }
     }
 }
