@@ -13,19 +13,19 @@ namespace ZDay
 		/// </summary>
 		public static string Format()
 		{
-			int DayMinutes = 3600 * 24;
+			int DaySeconds = 3600 * 24;
 			int Hours = 0;
-			int HourMinutes = 0;
 			int Minutes = 0;
-			// Despite its name, Hours holds the seconds elapsed since the start of the current
-			// day.
-			int Modulo = Math.DivRem(Seconds, DayMinutes, out Hours);
-			Modulo = Math.DivRem(Hours, 3600, out HourMinutes);
-			Modulo = Math.DivRem(HourMinutes, 60, out Minutes);
+			int MinuteSeconds = 0;
+			// Hours first holds the seconds elapsed since the start of the current day, and
+			// Minutes the seconds since the start of the hour.
+			Math.DivRem(Seconds, DaySeconds, out Hours);
+			Math.DivRem(Hours, 3600, out Minutes);
+			Math.DivRem(Minutes, 60, out MinuteSeconds);
 			Hours = Hours / 3600;
-			HourMinutes = HourMinutes / 60;
+			Minutes = Minutes / 60;
 			
-			return Convert.ToString(Hours).PadLeft(2, '0') + ":" + Convert.ToString(HourMinutes).PadLeft(2, '0') + "." + Convert.ToString(Minutes).PadLeft(2, '0');
+			return Convert.ToString(Hours).PadLeft(2, '0') + ":" + Convert.ToString(Minutes).PadLeft(2, '0') + "." + Convert.ToString(MinuteSeconds).PadLeft(2, '0');
 		}
 		/// <summary>
 		/// Days are counted from 1, so seconds 0 to 86399 are day 1.
