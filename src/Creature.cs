@@ -216,7 +216,7 @@ namespace ZDay {
         }
 
         public void Fatigue(int Amount) {
-            Stamina = (int)Math.Max(Stamina - Amount, 0);
+            Stamina = Math.Max(Stamina - Amount, 0);
         }
 
         public void Relax() {
@@ -228,8 +228,8 @@ namespace ZDay {
         public void Relax(int Amount, bool Scale) {
             // Recovery scales with health: Amount times HP/MaxHP times 5, and at least 1. For
             // example, Amount 1 at 6 of 10 HP gives round(3.0) = 3. The Scale flag is not used.
-            int amount = (int)Math.Max((int)Math.Round(Amount * ((float)HP / (float)MaxHP) * 5), 1);
-            Stamina = (int)Math.Round(Math.Min((float)Stamina + (float)amount, (float)MaxStamina));
+            int amount = Math.Max((int)Math.Round(Amount * ((float)HP / (float)MaxHP) * 5), 1);
+            Stamina = Math.Min(Stamina + amount, MaxStamina);
         }
 
         public bool MoveToUntargeted(int x, int y) {
@@ -403,9 +403,9 @@ namespace ZDay {
             }
             if (this == Game.Player) {
                 // Only the player regenerates: 1 HP every MaxHealTimeout steps, capped at MaxHP.
-                HealTimeout = (int)Math.Max(HealTimeout - 1, 0);
+                HealTimeout = Math.Max(HealTimeout - 1, 0);
                 if (HealTimeout == 0) {
-                    HP = (int)Math.Min(HP + 1, MaxHP);
+                    HP = Math.Min(HP + 1, MaxHP);
                     HealTimeout = MaxHealTimeout;
                 }
             }
@@ -575,12 +575,12 @@ namespace ZDay {
                 return -1;
             }
             // The roll is clamped to 0, so -1 can only mean a critical.
-            return (int)Math.Max(RawRoll + Str.Modifier(), 0);
+            return Math.Max(RawRoll + Str.Modifier(), 0);
         }
         public int DamageRoll() {
             // This overload never deals less than 1 damage. The Critical overload has no such
             // floor.
-            return (int)Math.Max(Game.Randomizer.GetRandomInt(1, WeaponRoll) + Str.Modifier(), 1);
+            return Math.Max(Game.Randomizer.GetRandomInt(1, WeaponRoll) + Str.Modifier(), 1);
         }
         public int DamageRoll(bool Critical) {
             if (Critical) {
@@ -820,7 +820,7 @@ namespace ZDay {
             // The player loses stamina only when TrackStamina is set and GodMode is off. Everyone
             // else always does.
             if (TrackStamina && this == Game.Player && !Config.GodMode || this != Game.Player) {
-                Stamina = (int)Math.Max(Stamina - amount, 0);
+                Stamina = Math.Max(Stamina - amount, 0);
             }
         }
 
@@ -828,7 +828,7 @@ namespace ZDay {
             Rest(1);
         }
         public void Rest(int amount) {
-            Stamina = (int)Math.Min(Stamina + amount, MaxStamina);
+            Stamina = Math.Min(Stamina + amount, MaxStamina);
         }
 
         public void Meander() {

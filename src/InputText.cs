@@ -87,7 +87,7 @@ namespace ZDay
                     {
                         if (Buffer.Length < Max)
                         {
-                            Buffer += (char)(Convert.ToChar(Input.Character));
+                            Buffer += Convert.ToChar(Input.Character);
                         }
                         Draw();
                     }
