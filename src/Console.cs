@@ -84,7 +84,7 @@ namespace ZDay
 
             // Row i shows the line Offset + i back from the newest; i = 0 lands on row 8 and i = 7
             // on row 1.
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < Height; i++)
             {
                 int LineIndex = i + Offset;
                 if (LineIndex < Lines.Length) {
@@ -99,7 +99,7 @@ namespace ZDay
                     // Skips debug lines that were stored while in-game debug was on but is now
                     // off, leaving their row blank.
                     if (!(Lines[LineIndex].Type == Line.Types.Debug && !Config.ShowDebugInGame))
-                        rc.PrintLine(Lines[LineIndex].Value, 1, 8 - i, LineAlignment.Left);
+                        rc.PrintLine(Lines[LineIndex].Value, 1, Height - i, LineAlignment.Left);
                 }
                     
             }

@@ -91,16 +91,16 @@ namespace ZDay
                         noise_dx -= 0.002f * noise_zoom * (1f - noise_zoom);
                         noise_dy -= 0.003f * noise_zoom;
                     }
-                    for (int y = 0; y < 50; y++)
+                    for (int y = 0; y < RootConsole.Height; y++)
                     {
-                        for (int x = 0; x < 80; x++)
+                        for (int x = 0; x < RootConsole.Width; x++)
                         {
                             float[] f = new float[2];
                             float value = 0f;
                             byte c;
                             Color col = new Color();
-                            f[0] = noise_zoom * x / 80.0f + noise_dx;
-                            f[1] = noise_zoom * y / 50.0f + noise_dy;
+                            f[0] = noise_zoom * x / RootConsole.Width + noise_dx;
+                            f[1] = noise_zoom * y / RootConsole.Height + noise_dy;
                             value = noise.GetWaveletTurbulence(f, noise_octaves);
                             c = (byte)((value + 1.0f) / 2.0f * 255.0f * noise_f);
                             // At noise_m 1 the multipliers are (0.30, 0.02, 0.01), a mostly red

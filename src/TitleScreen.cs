@@ -122,16 +122,16 @@ namespace ZDay
                     noise_dx += 0.005f;
                     noise_zoom = 3f - (float)System.Math.Sin(0.0001 * TCODSystem.ElapsedMilliseconds);
                     noise_dy = 3f + (float)System.Math.Sin(0.0002 * TCODSystem.ElapsedMilliseconds);
-                    for (int y = 0; y < 50; y++)
+                    for (int y = 0; y < RootConsole.Height; y++)
                     {
-                        for (int x = 0; x < 80; x++)
+                        for (int x = 0; x < RootConsole.Width; x++)
                         {
                             float[] f = new float[2];
                             float value = 0f;
                             byte c;
                             Color col = new Color();
-                            f[0] = noise_zoom * x / 80.0f + noise_dx;
-                            f[1] = noise_zoom * y / 50.0f + noise_dy;
+                            f[0] = noise_zoom * x / RootConsole.Width + noise_dx;
+                            f[1] = noise_zoom * y / RootConsole.Height + noise_dy;
                             value = noise.GetWaveletTurbulence(f, noise_octaves);
                             // The turbulence value in [-1, 1] is scaled to 0–255. For example, 0
                             // gives 127, which becomes the colour (22, 38, 6) after the
