@@ -167,10 +167,10 @@ namespace ZDay
                                 {
                                     // The list adds a CANCEL entry at index Count. Any index at or
                                     // past Count means the player cancelled.
-                                    int Item = Game.State.SelectFromList<Item>.Run(0, 10, "Drop what?", Game.Player.Inventory().ToArray(), true, true, -1);
-                                    if (Item < Game.Player.Inventory().Count)
+                                    int Index = Game.State.SelectFromList<Item>.Run(0, 10, "Drop what?", Game.Player.Inventory().ToArray(), true, true, -1);
+                                    if (Index < Game.Player.Inventory().Count)
                                     {
-                                        Game.Player.Drop(Game.Player.Inventory().ToArray()[Item]);
+                                        Game.Player.Drop(Game.Player.Inventory().ToArray()[Index]);
                                     }
                                 }
                                 else
@@ -197,10 +197,10 @@ namespace ZDay
                             {
                                 if (Game.Player.Inventory().Count > 0)
                                 {
-                                    int Item = SelectFromList<Item>.Run(0, 10, "Inventory", Game.Player.Inventory().ToArray(), true, true, -1);
-                                    if (Item < Game.Player.Inventory().Count)
+                                    int Index = SelectFromList<Item>.Run(0, 10, "Inventory", Game.Player.Inventory().ToArray(), true, true, -1);
+                                    if (Index < Game.Player.Inventory().Count)
                                     {
-                                        Console.WriteLine("You do something with the " + Game.Player.Inventory().ToArray()[Item]);
+                                        Console.WriteLine("You do something with the " + Game.Player.Inventory().ToArray()[Index]);
                                     }
                                 }
                                 else
@@ -247,8 +247,8 @@ namespace ZDay
                             {
                                 if (Game.Player.Inventory().Count > 0)
                                 {
-                                    int Item = Game.State.SelectFromList<Item>.Run(0, 10, "Throw what?", Game.Player.Inventory().ToArray(), true, true, -1);
-                                    if (Item < Game.Player.Inventory().Count)
+                                    int Index = Game.State.SelectFromList<Item>.Run(0, 10, "Throw what?", Game.Player.Inventory().ToArray(), true, true, -1);
+                                    if (Index < Game.Player.Inventory().Count)
                                     {
                                         // The returned degrees map to grid steps, with y growing
                                         // downward. For example 45 is northeast, so dx=1 and
@@ -293,8 +293,8 @@ namespace ZDay
                                                 dy = 1;
                                                 break;
                                         }
-                                        Console.WriteLine("You throw the " + Game.Player.Inventory().ToArray()[Item] + ".");
-                                        Item ThrownItem = Game.Player.Inventory().ToArray()[Item];
+                                        Console.WriteLine("You throw the " + Game.Player.Inventory().ToArray()[Index] + ".");
+                                        Item ThrownItem = Game.Player.Inventory().ToArray()[Index];
                                         ThrownItem.Owner = null;
                                         // The item lands on the square next to the player in that
                                         // direction, with no check of the tile it lands on.
