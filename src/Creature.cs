@@ -266,11 +266,11 @@ namespace ZDay {
                     break;
                 case CreatureType.Survivor:
                     if ((Personality & PersonalityType.Courageous) == PersonalityType.Courageous) {
-                        Creature fearer = NearestCreature(Attitude.Hate);
-                        if (fearer != null && (fearer != Game.Player || !Config.NoTarget)
-                            && (DistanceTo(fearer) < DistanceTo(Target.x, Target.y) || (x == Target.x && y == Target.y) || At(Target.x, Target.y) == null)) {
-                            Target.x = fearer.x;
-                            Target.y = fearer.y;
+                        Creature enemy = NearestCreature(Attitude.Hate);
+                        if (enemy != null && (enemy != Game.Player || !Config.NoTarget)
+                            && (DistanceTo(enemy) < DistanceTo(Target.x, Target.y) || (x == Target.x && y == Target.y) || At(Target.x, Target.y) == null)) {
+                            Target.x = enemy.x;
+                            Target.y = enemy.y;
                         }
                     }
                     else if (Kills > 0 && (Personality & PersonalityType.Courageous) != PersonalityType.Courageous) {
